@@ -29,7 +29,7 @@ namespace KNmEntfoWCF
         }
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class Servicio : IKNmEntfoWCF
     {
         // Los proveedores viven en memoria para todas las sesiones.
@@ -82,7 +82,7 @@ namespace KNmEntfoWCF
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            return Datos(ProviderName).Length + ":" + string.Join(",", Data);
+            return Datos(ProviderName).Length + ":" + Data.Length + ":" + string.Join(",", Data);
         }
 
         public object AS_GetProviderNames()
