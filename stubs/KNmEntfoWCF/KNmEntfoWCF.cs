@@ -36,14 +36,15 @@ namespace KNmEntfoWCF
         static readonly ConcurrentDictionary<string, byte[]> Proveedores = new ConcurrentDictionary<string, byte[]>();
         string usuario, empresa = "";
 
-        string Usuario
+        // El usuario de la sesión; falla si la sesión no ha ingresado.
+        string Sesion()
         {
-            get { return usuario ?? throw new FaultException("Sesión no iniciada: ingrese con ProgramLogin"); }
+            return usuario ?? throw new FaultException("Sesión no iniciada: ingrese con ProgramLogin");
         }
 
         byte[] Datos(string ProviderName)
         {
-            _ = Usuario;
+            Sesion();
             if (Proveedores.TryGetValue(ProviderName, out var datos))
                 return datos;
             throw new FaultException("Proveedor desconocido: " + ProviderName);
@@ -66,7 +67,7 @@ namespace KNmEntfoWCF
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            _ = Usuario;
+            Sesion();
             Proveedores[ProviderName] = (byte[])Delta;
             ErrorCount = 0;
             return null;
@@ -87,7 +88,7 @@ namespace KNmEntfoWCF
 
         public object AS_GetProviderNames()
         {
-            _ = Usuario;
+            Sesion();
             return string.Join(",", Proveedores.Keys.OrderBy(k => k));
         }
 
@@ -109,41 +110,41 @@ namespace KNmEntfoWCF
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
-            pDataOUT = new object[] { Usuario, empresa }.Concat(pDataIN).ToArray();
+            pDataOUT = new object[] { Sesion(), empresa }.Concat(pDataIN).ToArray();
             return pDataIN.Length;
         }
 
         public DateTime BuscarFechaServidor()
         {
-            _ = Usuario;
+            Sesion();
             return DateTime.Now;
         }
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            Console.WriteLine("ActualizarSalidas " + Usuario + ": " + pStCodProg);
+            Console.WriteLine("ActualizarSalidas " + Sesion() + ": " + pStCodProg);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
-            var raiz = Usuario + "/" + empresa + "/" + pStTipUsua + "/" + pStCodUsua + "/";
+            var raiz = Sesion() + "/" + empresa + "/" + pStTipUsua + "/" + pStCodUsua + "/";
             pDataOUT = pArrPrograma.Select(p => (object)(raiz + p + " " + pStParams)).ToArray();
         }
 
         public int GenerarRMT(object[] pDataIN)
         {
-            return (Usuario + empresa + string.Concat(pDataIN)).Length;
+            return (Sesion() + empresa + string.Concat(pDataIN)).Length;
         }
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            _ = Usuario;
+            Sesion();
             empresa = (string)pDataIN[0];
         }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            pDataOUT = new object[] { Usuario, empresa, string.Join(" ", pDataIN) };
+            pDataOUT = new object[] { Sesion(), empresa, string.Join(" ", pDataIN) };
             pStError = "";
             return 0;
         }
