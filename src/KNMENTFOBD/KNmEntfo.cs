@@ -286,13 +286,13 @@ namespace KNmEntfoBD
             {
                 p_data_out = 0;
                 p_txtError = eX_C.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException eX_T)
             {
                 p_data_out = 0;
                 p_txtError = eX_T.Message;
-                return 0;
+                return 1;
             }
 
             catch (Exception ex)

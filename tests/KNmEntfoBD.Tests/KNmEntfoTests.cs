@@ -71,6 +71,14 @@ public class KNmEntfoTests : IClassFixture<Anfitrion>
             Assert.Equal(0, k.ProgramLogin(new object[] { "admin", "secreto" }, out var salida, out _));
             Assert.Equal(new object[] { "admin" }, salida);
         }
+        var otra = Anfitrion.NuevaDireccion();
+        var servidor = new Servidor(otra, "admin", "secreto");
+        using (var k = Ingresar(otra))
+        {
+            servidor.Close();
+            Assert.Equal(1, k.ProgramLogin(new object[] { "admin", "secreto" }, out _, out var error));
+            Assert.NotEqual("", error);
+        }
     }
 
     [Fact]
