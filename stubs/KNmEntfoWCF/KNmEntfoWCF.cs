@@ -15,7 +15,7 @@ namespace KNmEntfoWCF
         {
             Usuario = usuario;
             Clave = clave;
-            AddServiceEndpoint(typeof(IKNmEntfoWCF), new NetTcpBinding(SecurityMode.None), direccion + "KNmEntfoWCF");
+            AddServiceEndpoint(typeof(IKNmEntfoWCF), new NetTcpBinding(SecurityMode.Transport), direccion + "KNmEntfoWCF");
             Open();
         }
 
