@@ -97,13 +97,13 @@ namespace KNmEntfoBD
             {
                 P = new object[1] { Params };
             }
-            object ret21;
+            object vRes;
 
             try
             {
-                ret21 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref P, ref OwnerData);
+                vRes = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref P, ref OwnerData);
                 Params = "";
-                return ret21;
+                return vRes;
             }
             catch (FaultException exFault)
             {
@@ -112,17 +112,17 @@ namespace KNmEntfoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                ret21 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref P, ref OwnerData);
+                vRes = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref P, ref OwnerData);
                 Params = "";
-                return ret21;
+                return vRes;
 
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                ret21 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref P, ref OwnerData);
+                vRes = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref P, ref OwnerData);
                 Params = "";
-                return ret21;
+                return vRes;
             }
             catch (Exception ex)
             {
