@@ -435,8 +435,7 @@ namespace KNmEntfoBD
             {
                 object[] P = (object[])pDataIN;
 
-                int R = com.GenerarRMT(P);
-                return R;
+                return com.GenerarRMT(P);
             }
             catch (FaultException exFault)
             {
