@@ -89,7 +89,7 @@ namespace KNmEntfoBD
                 Params = "";
             }
             object[] P;
-            if ((Params is object[]) && (!(Params is System.DBNull)))
+            if (Params is object[])
             {
                 P = (object[])Params;
             }
